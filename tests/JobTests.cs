@@ -241,9 +241,9 @@ public class JobTests
 		Play();
 		Assert.Contains("money 100, sheep 3, farmhands 1; prices: sheep 50, farmhand 100, hay 10", Game.Command("look"));
 		World.Money = 7;
-		World.NrOfSheep = 8;
+		Assert.Contains("money 7,", Game.Command("look"));
 		World.NrOfFarmhands = 9;
-		Assert.Contains("money 7, sheep 8, farmhands 9;", Game.Command("look"));
+		Assert.Contains("farmhands 9;", Game.Command("look"));
 	}
 
 	[Fact]

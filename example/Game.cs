@@ -81,7 +81,7 @@ public static class Game
 		if(!ui)
 			return $"{scene}; music {Count("Music")}\n";
 		string look = $"{scene}{Flag(World.Instance.isPauzed, "paused")}; money {ui.moneyText.text}, sheep {ui.sheepText.text}, farmhands {ui.farmhandText.text}; prices: sheep {ui.sheepPriceText.text}, farmhand {ui.manPriceText.text}, hay {ui.hayPriceText.text}\n"
-			+ $"popup{Flag(ui.popupPanel.activeSelf, "open")}, order {toggles.FirstOrDefault(t => t.isOn)?.gameObject.name}, button {ui.grabReleaseImage.sprite.name}; camera at {Camera.main.transform.position}, zoom {Camera.main.orthographicSize}\n";
+			+ $"order {toggles.FirstOrDefault(t => t.isOn)?.gameObject.name}, button {ui.grabReleaseImage.sprite.name}{Flag(ui.popupPanel.activeSelf, "popup open")}; camera at {Camera.main.transform.position}, zoom {Camera.main.orthographicSize}\n";
 		foreach(ManMovement m in Object.FindObjectsOfType<ManMovement>())
 			look += $"farmer at {OnScreen(m)}{Flag(m.selectionCube.activeSelf, "selected")}{Flag(m.isHoldingObj, "carrying")}\n";
 		foreach(SheepMovement m in Object.FindObjectsOfType<SheepMovement>())

@@ -89,6 +89,7 @@ public class JobTests
 		Assert.Equal(camera.GetComponent<CameraController>().cameraPos2.position, camera.transform.position);
 		Do("key e");
 		Assert.Equal(camera.GetComponent<CameraController>().cameraPos1.position, camera.transform.position);
+		Do("click 40 555");
 		foreach(var (steps, size) in new[] { (1, 17), (10, 5), (-100, 50) })
 		{
 			Do($"wheel {steps}");

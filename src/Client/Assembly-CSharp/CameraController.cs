@@ -27,7 +27,7 @@ public class CameraController : MonoBehaviour
 			UpdatePos();
 	}
 
-	private void FixedUpdate()
+	private void Update()
 	{
 		ZoomOnScroll();
 	}

@@ -58,9 +58,9 @@ public class ManMovement : MonoBehaviour
 	{
 		uiFunctions.ToggleGrabLetGo(false);
 		holdingObj.parent = null;
-		SheepMovement swapBool = holdingObj.GetComponent<SheepMovement>();
-		if(swapBool)
-			swapBool.TriggerCaught(false);
+		SheepMovement sheep = holdingObj.GetComponent<SheepMovement>();
+		if(sheep)
+			sheep.TriggerCaught(false);
 		holdingObj = null;
 		isHoldingObj = false;
 		ResetGoals();

@@ -152,9 +152,8 @@ public class SheepMovement : MonoBehaviour
 		float waitLength = clippingAudio.clip.length;
 		clippingAudio.Play();
 		yield return new WaitForSeconds(waitLength);
-		Vector3 spawnPos = transform.position;
 		World.Instance.Money += World.Instance.priceOfWool;
-		Instantiate(moneyParticle, spawnPos, Quaternion.identity);
+		Instantiate(moneyParticle, transform.position, Quaternion.identity);
 		eatingCounter = 0;
 		hasWool = false;
 		sheepNaked.SetActive(true);
